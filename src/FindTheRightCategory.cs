@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using EduUtils.Common;
 using EduUtils.Events;
-using EduUtils.GameUtil.Interface;
+using EduUtils.GameUtil;
 using EduUtils.Interface;
 using EduUtils.Sound;
 using EduUtils.Visual;

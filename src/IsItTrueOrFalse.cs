@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using DG.Tweening;
 using EduUtils.Events;
 using EduUtils.GameUtil;
-using EduUtils.HandDrawers;
 using EduUtils.Interface;
 using EduUtils.Sound;
-using EduUtils.StringUtil;
 using EduUtils.Visual;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// True/false listening game: each round shows a random image, plays its sentence, and the child

@@ -40,7 +40,7 @@ public static class Scenes
         Scene<WhichIsTheRightWord>(g => { g.sentence = Seq("sentence", 6); g.imageParents = Objs("imageParents", 3); g.images = Seqs("images", 3, 6, g.imageParents); g.cadre = Seqs("cadre", 3, 2, g.imageParents); g._clips = Clips(6); }),
         Scene<WhoWantsToBeAnAstronaut>(g => { g.sentence = Seq("sentence", 6); g.sentenceImage = Seq("sentenceImage", 6); g.images = Seqs("images", 3, 12); g.goodAndBadIndexes = Enumerable.Range(0, 6).Select(s => new WhoWantsToBeAnAstronaut.GoodAndBadIndexes { goodIndex = 2 * s, badIndex = 2 * s + 1 }).ToArray(); g._clips = Clips(6); }),
         Scene<WordWithPictureMatch>(g => { g.images = Seqs("images", 3, 6); g._clips = Clips(6); }),
-        Scene<InterfaceCapHandler>(g => { g.capitols = new[] { Chapter("cap1"), Chapter("cap2") }; }),
+        Scene<InterfaceCapHandler>(g => { g.capitols = new[] { Capitol("cap1"), Capitol("cap2") }; }),
     }.ToDictionary(scene => scene.Key, scene => scene.Value);
 
     public static IEnumerable<string> Names
@@ -171,7 +171,7 @@ public static class Scenes
     /// <summary>
     /// A chapter holding its elements: the first a video, the others games.
     /// </summary>
-    private static GameObject Chapter(string name)
+    private static GameObject Capitol(string name)
     {
         GameObject chapter = Obj(name);
         for (int i = 1; i <= 3; i++)

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 // Starts one game or the chapter screen: dotnet run --project example -- <Name>
 // Then reads "click <object>" and "wait <seconds>" lines, and prints the state after each.
-string name = args.FirstOrDefault();
+string name = args.FirstOrDefault() ?? "";
 if (!Scenes.Names.Contains(name))
 {
     Console.Error.WriteLine("usage: dotnet run --project example -- <Name>, Name one of: " + string.Join(", ", Scenes.Names));

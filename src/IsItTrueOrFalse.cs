@@ -42,10 +42,10 @@ public class IsItTrueOrFalse : StarsMainGameScript<bool>
     Randomizer rndImage;
 
     /// <summary>
-    /// Starts at -1 so the first DoAsk brings it to 0; with toAsk 6 the game ends once asked
-    /// reaches 6, which is after the seventh question.
+    /// Starts at 0 so the first DoAsk brings it to 1; with toAsk 6 the game ends once asked
+    /// reaches 6, which is after the sixth question.
     /// </summary>
-    [SerializeField] int asked = -1;
+    [SerializeField] int asked = 0;
 
     int currentQuestionIndex;
 
@@ -143,7 +143,7 @@ public class IsItTrueOrFalse : StarsMainGameScript<bool>
                 {
                     Debug.Log("Bad click!");
                     _badFXSoundclip.Play();
-                    RegisterAnswer(correctAnswers[currentQuestionIndex].trueOrFalse, false);
+                    RegisterAnswer(true, false);
                     image.transform.DOScale(0.001f, 0.5f).SetEase(Ease.Linear);
                     // A wrong answer moves on after the 0.5 s shrink, with no particle effect.
                     Invoke("CheckEnd", 0.5f);
@@ -173,7 +173,7 @@ public class IsItTrueOrFalse : StarsMainGameScript<bool>
                 {
                     Debug.Log("Bad click!");
                     _badFXSoundclip.Play();
-                    RegisterAnswer(correctAnswers[currentQuestionIndex].trueOrFalse, false);
+                    RegisterAnswer(false, false);
                     image.transform.DOScale(0.001f, 0.5f).SetEase(Ease.Linear);
                     Invoke("CheckEnd", 0.5f);
                 }

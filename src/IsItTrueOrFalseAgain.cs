@@ -16,11 +16,11 @@ using EduUtils.GameUtil;
 public class IsItTrueOrFalseAgain : StarsMainGameScript<bool>
 {
     /// <summary>
-    /// Starts at -1 and is only raised after an answer, so with toAsk 6 the game ends after seven
-    /// answered rounds (asked -1 to 5).
+    /// Starts at 0 and is only raised after an answer, so with toAsk 6 the game ends after six
+    /// answered rounds (asked 0 to 5).
     /// </summary>
     [SerializeField]
-    private int asked = -1;
+    private int asked = 0;
 
     [SerializeField]
     public int toAsk = 6;
@@ -43,7 +43,7 @@ public class IsItTrueOrFalseAgain : StarsMainGameScript<bool>
     private Randomizer rndImage;
 
     /// <summary>
-    /// Index of the clip that is played; it also selects the entry in correctAnswers.
+    /// Index of the clip that is played.
     /// </summary>
     private int currentQuestionIndex;
 
@@ -169,7 +169,7 @@ public class IsItTrueOrFalseAgain : StarsMainGameScript<bool>
                 Debug.Log("Good click!");
                 _goodFXSoundclip.Play();
 
-                RegisterAnswer(correctAnswers[currentQuestionIndex].trueOrFalse, true);
+                RegisterAnswer(true, true);
 
                 target.transform.DOScale(1.5f, 0.3f).SetEase(Ease.Linear);
                 Instantiate(goodEffect, target.transform.position, Quaternion.identity).ParticleSystemDone += GoodEffectDone;
@@ -179,7 +179,7 @@ public class IsItTrueOrFalseAgain : StarsMainGameScript<bool>
                 Debug.Log("Bad click!");
                 _badFXSoundclip.Play();
 
-                RegisterAnswer(correctAnswers[currentQuestionIndex].trueOrFalse, false);
+                RegisterAnswer(true, false);
 
                 image.transform.DOScale(0.001f, 0.5f).SetEase(Ease.Linear);
                 // A wrong answer skips the particle effect; the delay equals the 0.5 s shrink
@@ -199,7 +199,7 @@ public class IsItTrueOrFalseAgain : StarsMainGameScript<bool>
                 Debug.Log("Good click!");
                 _goodFXSoundclip.Play();
 
-                RegisterAnswer(correctAnswers[currentQuestionIndex].trueOrFalse, true);
+                RegisterAnswer(false, true);
 
                 target.transform.DOScale(1.5f, 0.3f).SetEase(Ease.Linear);
                 Instantiate(goodEffect, target.transform.position, Quaternion.identity).ParticleSystemDone += GoodEffectDone;
@@ -209,7 +209,7 @@ public class IsItTrueOrFalseAgain : StarsMainGameScript<bool>
                 Debug.Log("Bad click!");
                 _badFXSoundclip.Play();
 
-                RegisterAnswer(correctAnswers[currentQuestionIndex].trueOrFalse, false);
+                RegisterAnswer(false, false);
 
                 image.transform.DOScale(0.001f, 0.5f).SetEase(Ease.Linear);
                 Invoke("CheckEnd", 0.5f);

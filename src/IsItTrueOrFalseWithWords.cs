@@ -16,11 +16,11 @@ using EduUtils.GameUtil;
 public class IsItTrueOrFalseWithWords : StarsMainGameScript<bool>
 {
     /// <summary>
-    /// Raised at the top of every DoAsk, so the first round makes it 0; with toAsk 6 the game ends
-    /// after the round where asked reaches 6, seven rounds in all.
+    /// Raised at the top of every DoAsk, so the first round makes it 1; with toAsk 6 the game ends
+    /// after the round where asked reaches 6, six rounds in all.
     /// </summary>
     [SerializeField]
-    private int asked = -1;
+    private int asked = 0;
 
     [SerializeField]
     public int toAsk = 6;
@@ -136,7 +136,7 @@ public class IsItTrueOrFalseWithWords : StarsMainGameScript<bool>
                 Debug.Log("Bad click!");
                 _badFXSoundclip.Play();
 
-                RegisterAnswer(correctAnswers[currentQuestionIndex].trueOrFalse, false);
+                RegisterAnswer(true, false);
 
                 image.transform.DOScale(0.001f, 0.5f).SetEase(Ease.Linear);
                 // The delay equals the 0.5 s shrink so the next round starts with the picture
@@ -166,7 +166,7 @@ public class IsItTrueOrFalseWithWords : StarsMainGameScript<bool>
                 Debug.Log("Bad click!");
                 _badFXSoundclip.Play();
 
-                RegisterAnswer(correctAnswers[currentQuestionIndex].trueOrFalse, false);
+                RegisterAnswer(false, false);
 
                 image.transform.DOScale(0.001f, 0.5f).SetEase(Ease.Linear);
                 Invoke("CheckEnd", 0.5f);

@@ -96,8 +96,8 @@ public class TrueOrFalseYetAgain : StarsMainGameScript<bool> {
             {
                 Debug.Log("Good click!");
                 _goodFXSoundclip.Play();
-                // The recorded value is the expected truth of the statement, not the button
-                // pressed. The second argument says whether the pick matched.
+                // The recorded value is the button pressed, here also the statement's truth. The
+                // second argument says whether the pick matched.
                 RegisterAnswer(correctAnswers[currentQuestionIndex].isItTrue, true);
                 // The pressed button swells to 1.3 as feedback and is restored in GoodEffectDone.
                 target.transform.DOScale(1.3f, 0.3f).SetEase(Ease.Linear);
@@ -107,7 +107,7 @@ public class TrueOrFalseYetAgain : StarsMainGameScript<bool> {
             {
                 Debug.Log("Bad click!");
                 _badFXSoundclip.Play();
-                RegisterAnswer(correctAnswers[currentQuestionIndex].isItTrue, false);
+                RegisterAnswer(true, false);
                 image.transform.DOScale(0.001f, 0.5f).SetEase(Ease.Linear);
                 // A wrong answer moves on after the 0.5 s shrink without waiting for an effect.
                 Invoke("CheckEnd", 0.5f);
@@ -131,7 +131,7 @@ public class TrueOrFalseYetAgain : StarsMainGameScript<bool> {
             {
                 Debug.Log("Bad click!");
                 _badFXSoundclip.Play();
-                RegisterAnswer(correctAnswers[currentQuestionIndex].isItTrue, false);
+                RegisterAnswer(false, false);
                 image.transform.DOScale(0.001f, 0.5f).SetEase(Ease.Linear);
                 Invoke("CheckEnd", 0.5f);
             }

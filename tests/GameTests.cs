@@ -38,9 +38,9 @@ public class GameTests
     [Fact] public void CompleteTheSentencesByImages() { Play("CompleteTheSentencesByImages", Names("images", 3), n => Shown(n) == 3 * Shown("sentence"), 6); }
     [Fact] public void FindTheRightCategory() { Play("FindTheRightCategory", Names("buttons", 3), n => n == "buttons[" + Shown("animalType") + "]", 6); }
     [Fact] public void GuessWordFromRandomLetters() { Play("GuessWordFromRandomLetters", Names("images", 3), n => Shown(n) % 2 == 0, 6); }
-    [Fact] public void IsItTrueOrFalse() { Play("IsItTrueOrFalse", TrueFalse, EvenIsTrue, 7); }
-    [Fact] public void IsItTrueOrFalseAgain() { Play("IsItTrueOrFalseAgain", TrueFalse, n => n == (Spoken() == Shown("image") ? "goodButton" : "badButton"), 7); }
-    [Fact] public void IsItTrueOrFalseWithWords() { Play("IsItTrueOrFalseWithWords", TrueFalse, EvenIsTrue, 7); }
+    [Fact] public void IsItTrueOrFalse() { Play("IsItTrueOrFalse", TrueFalse, EvenIsTrue, 6); }
+    [Fact] public void IsItTrueOrFalseAgain() { Play("IsItTrueOrFalseAgain", TrueFalse, n => n == (Spoken() == Shown("image") ? "goodButton" : "badButton"), 6); }
+    [Fact] public void IsItTrueOrFalseWithWords() { Play("IsItTrueOrFalseWithWords", TrueFalse, EvenIsTrue, 6); }
     [Fact] public void MacthFaceWithInstrument() { Play("MacthFaceWithInstrument", Names("images", 8).Concat(Names("instruments", 8)).ToArray(), n => n.StartsWith("images") ? Shown(n) == Spoken() : n == "instruments[" + Spoken() + "]", 12); }
     [Fact] public void ReadAndChooseMissingWord() { Play("ReadAndChooseMissingWord", Names("buttons", 2), n => Shown(n) == 2 * Shown("sentence"), 6); }
     [Fact] public void RightOptionWithMultipleNames() { Play("RightOptionWithMultipleNames", Names("images", 3), n => Shown(n) == new[] { 2, 0, 5, 1, 3, 4 }[Shown("sentence")], 6); }

@@ -147,7 +147,7 @@ public class ChooseTheRightWord : StarsMainGameScript<int> {
 				// The card is unparented so that hiding its wordParent does not hide it, and
 				// reparented to the sentence when it lands.
 				target.transform.parent = null;
-				target.transform.DOMove(correctWordPositions[(int) sentence.CurrentChildIndex], moveTime).SetEase(Ease.Linear).OnComplete(() => {
+				target.transform.DOMove(correctWordPositions[sentence.CurrentChildIndex], moveTime).SetEase(Ease.Linear).OnComplete(() => {
 					Instantiate(goodEffect, target.transform.position, Quaternion.identity);
 					target.transform.parent = sentence.transform;
 					_soundClips[currentSentenceIndex].Play().SoundComplete += SoundComplete;

@@ -22,12 +22,9 @@ public class InterfaceCapHandler : CapitolInterface
             // finds the right place.
             InterfacePlayList.ActionList.currentChapter.setCurrentActionFromElement(ActiveELement);
 
-            Element activeELement = ActiveELement;
-
-
-            if (activeELement.getElementType() == Element.ElementType.VIDEO)
+            if (ActiveELement.getElementType() == Element.ElementType.VIDEO)
             {
-                MovieConfig.Create(activeELement.name + ".mp4", "Interface_Capitol", "Interface_Capitol", true, true, true, false, false, MovieConfig.MovieType.NORMAL, false);
+                MovieConfig.Create(ActiveELement.name + ".mp4", "Interface_Capitol", "Interface_Capitol", true, true, true, false, false, MovieConfig.MovieType.NORMAL, false);
                 Navigator.getInstance().LoadLevel("VideoPlayer");
             }
             else
@@ -37,11 +34,11 @@ public class InterfaceCapHandler : CapitolInterface
                 // the element name after its first 'p' and then after the following 'e'; names
                 // without those letters throw here.
                 imageName += capitols[InterfacePlayList.ActionList.currentChapterIndex].name.Split('p')[1] + "i";
-                imageName += activeELement.name.Split('p')[1].Split('e')[1];
+                imageName += ActiveELement.name.Split('p')[1].Split('e')[1];
                 Debug.Log("imageName: " + imageName);
 
                 LoadHelper.image = imageName;
-                LoadHelper.selectedGameName = activeELement.name;
+                LoadHelper.selectedGameName = ActiveELement.name;
                 Navigator.getInstance().LoadLevel("Intro");
             }
         }

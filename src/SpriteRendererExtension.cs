@@ -8,7 +8,7 @@ public static class SpriteRendererExtension {
 	/// </summary>
 	public static void SetColorWithChildren(this SpriteRenderer sRenderer, Color c)
 	{
-		SpriteRenderer[] spriteRenderers = (sRenderer.gameObject.GetComponentsInChildren<SpriteRenderer>(true) as SpriteRenderer[]);
+		SpriteRenderer[] spriteRenderers = sRenderer.gameObject.GetComponentsInChildren<SpriteRenderer>(true);
 		foreach (SpriteRenderer spriteRenderer in spriteRenderers)
 		{
 			spriteRenderer.color = c;

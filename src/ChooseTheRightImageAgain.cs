@@ -122,13 +122,13 @@ public class ChooseTheRightImageAgain : StarsMainGameScript<int>
         // round.
         if (type == MouseEventType.ON_DOWN && canClick && !alreadyClicked.Contains(target))
         {
-            int tmp = System.Array.IndexOf(images, target);
-            if (tmp == correctImageIndex)
+            int targetIndex = System.Array.IndexOf(images, target);
+            if (targetIndex == correctImageIndex)
             {
                 canClick = false;
                 Debug.Log("Good click!");
                 _goodFXSoundclip.Play();
-                RegisterAnswer(tmp, true);
+                RegisterAnswer(targetIndex, true);
 
                 foreach (ObjectSequence img in images)
                 {
@@ -146,7 +146,7 @@ public class ChooseTheRightImageAgain : StarsMainGameScript<int>
 
             Debug.Log("Bad click!");
             _badFXSoundclip.Play();
-            RegisterAnswer(tmp, false);
+            RegisterAnswer(targetIndex, false);
             target.gameObject.SetActive(false);
             alreadyClicked.Add(target);
         }

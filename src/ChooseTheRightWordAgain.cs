@@ -136,17 +136,17 @@ public class ChooseTheRightWordAgain : StarsMainGameScript<int>
     {
         if (type == MouseEventType.ON_DOWN && canClick && !alreadyClicked.Contains(target))
         {
-            int tmp = System.Array.IndexOf(images, target);
-            if (tmp == correctImageIndex)
+            int targetIndex = System.Array.IndexOf(images, target);
+            if (targetIndex == correctImageIndex)
             {
                 canClick = false;
                 Debug.Log("Good click!");
                 _goodFXSoundclip.Play();
-                RegisterAnswer(tmp, true);
+                RegisterAnswer(targetIndex, true);
 
                 for (int i = 0; i < images.Length; i++)
                 {
-                    if (i != tmp)
+                    if (i != targetIndex)
                     {
                         images[i].gameObject.SetActive(false);
 
@@ -163,8 +163,8 @@ public class ChooseTheRightWordAgain : StarsMainGameScript<int>
 
             Debug.Log("Bad click!");
             _badFXSoundclip.Play();
-            RegisterAnswer(tmp, false);
-            images[tmp].gameObject.SetActive(false);
+            RegisterAnswer(targetIndex, false);
+            images[targetIndex].gameObject.SetActive(false);
             alreadyClicked.Add(target);
         }
     }

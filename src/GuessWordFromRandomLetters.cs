@@ -110,14 +110,14 @@ public class GuessWordFromRandomLetters : Interface.StarsMainGameScript<int> {
 	/// child 0.
 	/// </summary>
 	int GetLetterIndex(string imageLetter){
-		int a = 0;
+		int letterIndex = 0;
 		for (int i = 0; i < letters [0].children.Length; i++) {
 			if(letters[0].children[i].name.ToLower() == imageLetter){
-				a = i;
+				letterIndex = i;
 				break;
 			}
 		}
-		return a;
+		return letterIndex;
 	}
 
 	void StartRound(){
@@ -127,13 +127,13 @@ public class GuessWordFromRandomLetters : Interface.StarsMainGameScript<int> {
 	private void ImageClicked (Visual.ObjectSequence target, MouseEventType type) {	
 		if(type == MouseEventType.Down) {
 			if(canClick && !alreadyClicked.Contains(target)){
-				int a = System.Array.IndexOf(images, target);
+				int targetIndex = System.Array.IndexOf(images, target);
 				
-				if (a == correctImageIndex){
+				if (targetIndex == correctImageIndex){
 					canClick = false;
 					Debug.Log("Good click!");
 					_goodFXSoundclip.Play();
-					RegisterAnswer(a, true);
+					RegisterAnswer(targetIndex, true);
 					foreach (Visual.ObjectSequence image in images){
 						if (image != target){
 							image.gameObject.SetActive(false);
@@ -147,7 +147,7 @@ public class GuessWordFromRandomLetters : Interface.StarsMainGameScript<int> {
 				else{
 					Debug.Log("Bad click!");
 					_badFXSoundclip.Play();
-					RegisterAnswer(a, false);
+					RegisterAnswer(targetIndex, false);
 					target.gameObject.SetActive(false);
 					alreadyClicked.Add(target);
 				}

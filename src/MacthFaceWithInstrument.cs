@@ -109,15 +109,15 @@ public class MacthFaceWithInstrument : Interface.StarsMainGameScript<int> {
 	private void ImageClicked(Visual.ObjectSequence target, MouseEventType type) {		
 		if(type == MouseEventType.Down) {
 			if(canClick && canImageClick && !alreadyClickedImage.Contains(target)){
-				int a = System.Array.IndexOf(images, target);
+				int targetIndex = System.Array.IndexOf(images, target);
 
 				if (target.CurrentChildIndex == correctImageIndex){
 					canImageClick = false;
 					Debug.Log("Good click!");
 					_goodFXSoundclip.Play();
-					RegisterAnswer(a, true);
+					RegisterAnswer(targetIndex, true);
 					for (int i = 0; i < images.Length; i++){
-						if (i != a){
+						if (i != targetIndex){
 							images[i].gameObject.SetActive(false);
 						}
 					}
@@ -138,9 +138,9 @@ public class MacthFaceWithInstrument : Interface.StarsMainGameScript<int> {
 				else{
 					Debug.Log("Bad click!");
 					_badFXSoundclip.Play();
-					RegisterAnswer(a, false);
+					RegisterAnswer(targetIndex, false);
 					// A wrong face is hidden and remembered, so it cannot be answered twice.
-					images[a].gameObject.SetActive(false);
+					images[targetIndex].gameObject.SetActive(false);
 					alreadyClickedImage.Add(target);
 				}
 			}
@@ -150,17 +150,17 @@ public class MacthFaceWithInstrument : Interface.StarsMainGameScript<int> {
 	private void InstrumentClicked(GameObject target, MouseEventType type) {
 		if(type == MouseEventType.Down) {
 			if(canClick && canInstrumentClick && !alreadyClickedInstrument.Contains(target)){
-				int a = System.Array.IndexOf(instruments, target);
+				int targetIndex = System.Array.IndexOf(instruments, target);
 				
 				// Instruments are matched by array position, while faces are matched by their
 				// shown child index.
-				if (a == correctImageIndex){
+				if (targetIndex == correctImageIndex){
 					canInstrumentClick = false;
 					Debug.Log("Good click!");
 					_goodFXSoundclip.Play();
-					RegisterAnswer(a, true);
+					RegisterAnswer(targetIndex, true);
 					for (int i = 0; i < instruments.Length; i++){
-						if (i != a){
+						if (i != targetIndex){
 							instruments[i].SetActive(false);
 						}
 					}
@@ -177,7 +177,7 @@ public class MacthFaceWithInstrument : Interface.StarsMainGameScript<int> {
 				else{
 					Debug.Log("Bad click!");
 					_badFXSoundclip.Play();
-					RegisterAnswer(a, false);
+					RegisterAnswer(targetIndex, false);
 					target.SetActive(false);
 					alreadyClickedInstrument.Add(target);
 				}

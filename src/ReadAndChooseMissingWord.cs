@@ -116,17 +116,17 @@ public class ReadAndChooseMissingWord : StarsMainGameScript<int>
     {
         if (type == MouseEventType.ON_DOWN && canClick && !alreadyClicked.Contains(target))
         {
-            int tmp = System.Array.IndexOf(buttons, target);
-            if (tmp == correctImageIndex)
+            int targetIndex = System.Array.IndexOf(buttons, target);
+            if (targetIndex == correctImageIndex)
             {
                 canClick = false;
                 Debug.Log("Good click!");
                 _goodFXSoundclip.Play();
-                RegisterAnswer(tmp, true);
+                RegisterAnswer(targetIndex, true);
 
                 for (int i = 0; i < buttonParents.Length; i++)
                 {
-                    if (i != tmp)
+                    if (i != targetIndex)
                     {
                         buttonParents[i].SetActive(false);
 
@@ -143,9 +143,9 @@ public class ReadAndChooseMissingWord : StarsMainGameScript<int>
 
             Debug.Log("Bad click!");
             _badFXSoundclip.Play();
-            RegisterAnswer(tmp, false);
+            RegisterAnswer(targetIndex, false);
             // The parent is hidden, not the button, so the whole slot disappears.
-            buttonParents[tmp].SetActive(false);
+            buttonParents[targetIndex].SetActive(false);
             alreadyClicked.Add(target);
         }
     }

@@ -110,13 +110,13 @@ public class RightOptionWithMultipleNames : Interface.StarsMainGameScript<int> {
 	private void ImageClicked(Visual.ObjectSequence target, MouseEventType type) {		
 		if(type == MouseEventType.Down) {
 			if(canClick && !alreadyClicked.Contains(target)){
-				int a = System.Array.IndexOf(images, target);
+				int targetIndex = System.Array.IndexOf(images, target);
 				
-				if (a == correctImageIndex){
+				if (targetIndex == correctImageIndex){
 					canClick = false;
 					Debug.Log("Good click!");
 					_goodFXSoundclip.Play();
-					RegisterAnswer(a, true);
+					RegisterAnswer(targetIndex, true);
 					foreach (Visual.ObjectSequence image in images){
 						if (image != target){
 							image.gameObject.SetActive(false);
@@ -129,7 +129,7 @@ public class RightOptionWithMultipleNames : Interface.StarsMainGameScript<int> {
 				else{
 					Debug.Log("Bad click!");
 					_badFXSoundclip.Play();
-					RegisterAnswer(a, false);
+					RegisterAnswer(targetIndex, false);
 					target.gameObject.SetActive(false);
 					alreadyClicked.Add(target);
 				}

@@ -21,8 +21,8 @@ public class ChooseTheRightOneFromThree : StarsMainGameScript<int>
 
 
 
-    private EduUtils.Sound.SoundManager _sManager;
-    private System.Collections.Generic.List<EduUtils.Sound.SoundClip> _soundClips;
+    private SoundManager _sManager;
+    private System.Collections.Generic.List<SoundClip> _soundClips;
     private SoundClip _goodFXSoundclip;
     private SoundClip _badFXSoundclip;
 
